@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -31,8 +32,7 @@ namespace UnityEngine
 						continue;
 					}
 
-					foreach (var field in type.GetFields(System.Reflection.BindingFlags.DeclaredOnly | System.Reflection.BindingFlags.Instance |
-					                                     System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+					foreach (var field in type.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 					{
 						var value = field.GetValue(pair.Key);
 						object mapped;
