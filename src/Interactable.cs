@@ -54,9 +54,11 @@ namespace Assets.Code
 
 		private void OnTriggerExit2D(Collider2D other)
 		{
-			// Leaving a trigger also counts as a touch, so passing through can activate twice.
-			var player = other.GetComponent<Player>();
-			Triggered(player);
+			if (_inPassword && other.GetComponent<Player>() != null)
+			{
+				PasswordBox.Instance.Cancel();
+				_inPassword = false;
+			}
 		}
 
 		private void Triggered(Player player)

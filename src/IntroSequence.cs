@@ -98,7 +98,8 @@ namespace Assets.Code
 			}
 			else
 			{
-				Alpha = 1.0f;
+				Alpha = _controlsAlpha;
+				Radius = _bubbleRadius;
 			}
 		}
 	}

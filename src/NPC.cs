@@ -119,9 +119,9 @@ namespace Assets.Code
 
 		private void FixedUpdate()
 		{
-			if (!Vented && !_dead)
+			if (!Vented)
 			{
-				if (Waypoint != null)
+				if (Waypoint != null && !_dead)
 				{
 					var direction = Waypoint.transform.position - transform.position;
 					// Stopping within one fixed step's travel avoids overshooting and jittering
@@ -138,6 +138,7 @@ namespace Assets.Code
 				}
 				else
 				{
+					Waypoint = null;
 					rigidbody2D.velocity = new Vector2(0.0f, 0.0f);
 				}
 

@@ -217,7 +217,7 @@ namespace Assets.Code
                 else if(line[0] == '*')
                 {
                     // wait until clock hits time
-                    float time = float.Parse(line.Substring(1).Trim());
+                    float time = float.Parse(line.Substring(1).Trim(), System.Globalization.CultureInfo.InvariantCulture);
                     while(time > _timer.Clock) yield return null;
                 }
                 else if(line[0] == '/')

@@ -11,9 +11,9 @@ namespace Assets.Code
     
         protected void UpdateSortOrder ()
         {
-            // Lower objects draw in front; the factor 1000 keeps order to 0.001 units, e.g. y 1.5
-            // gives -1500.
-            renderer.sortingOrder = -(int)(transform.position.y * 1000);
+            // Lower objects draw in front; the factor 100 keeps order to 0.01 units within the
+            // 16-bit order's reach of about 327 units, e.g. y 1.5 gives -150.
+            renderer.sortingOrder = -(int)(transform.position.y * 100);
         }
     }
 }

@@ -33,10 +33,15 @@ namespace Tests
 			Assert.Equal(0f, player.Muzzle.transform.eulerAngles.z);
 
 			Play.Frames(1);
-			Assert.Equal(-(int)(player.transform.position.y * 1000), player.renderer.sortingOrder);
-			Assert.True(player.renderer.sortingOrder < -900);
+			Assert.Equal(-(int)(player.transform.position.y * 100), player.renderer.sortingOrder);
+			Assert.True(player.renderer.sortingOrder < -90);
 			Assert.False(animator.GetBool("Motion"));
 			Assert.False(player.audio.isPlaying);
+
+			Play.Put(player, 0f, 40f);
+			var order = player.renderer.sortingOrder;
+			Play.Put(player, 0f, 50f);
+			Assert.True(player.renderer.sortingOrder < order);
 		}
 
 		[Fact]
@@ -241,12 +246,17 @@ namespace Tests
 			station.Get<GunReact>("gun react").SchedulesToStart.Add(win);
 			talk.Begin();
 			player.GiveItem("Gun");
+			npc.Waypoint = station.Get<Transform>("1").gameObject;
 			Play.Put(player, 14f, 0f);
 			Play.Walk(0f, 1f, 1);
 
 			Input.PressButton("Fire2");
 			Play.Frames(1);
 			Assert.True(npc.Dead);
+			var x = npc.transform.position.x;
+			Play.Frames(5);
+			Assert.Equal(x, npc.transform.position.x);
+			Assert.Null(npc.Waypoint);
 			Assert.True(player.Muzzle.activeSelf);
 			Assert.Equal(1, Play.Heard("gun"));
 			Assert.False(player.HasItem("Gun"));

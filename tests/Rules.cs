@@ -109,6 +109,8 @@ namespace Tests
 			station.Get<Item>("key").Looped = true;
 			Play.Put(player, 5f, 0f);
 			Play.Put(player, 0f, 0f);
+			Assert.Equal(2, Play.Heard("use"));
+			Play.Put(player, 5f, 0f);
 			Assert.Equal(3, Play.Heard("use"));
 		}
 

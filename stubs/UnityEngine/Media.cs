@@ -116,8 +116,15 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		public int sortingOrder;
+		private int _sortingOrder;
 		public Material material = new Material();
+
+		/// <summary>Unity keeps the order in 16 bits and clamps what is set outside them.</summary>
+		public int sortingOrder
+		{
+			get { return _sortingOrder; }
+			set { _sortingOrder = Math.Min(Math.Max(value, short.MinValue), short.MaxValue); }
+		}
 	}
 
 	public sealed class SpriteRenderer : Renderer
