@@ -7,15 +7,15 @@ namespace Assets.Code
 		public Vector2 VentVelocity = new Vector2(0.0f, -1.0f);
 		public bool VentUsers;
 
-		private Animator __animator;
+		private Animator _animator;
 		private Lock _lock;
-		private int __hits;
+		private int _hits;
 		private bool _oldState;
 
 		private void Start()
 		{
 			_oldState = false;
-			__animator = GetComponent<Animator>();
+			_animator = GetComponent<Animator>();
 			_lock = FindLock();
 		}
 
@@ -39,8 +39,8 @@ namespace Assets.Code
 
 		private void Reset()
 		{
-			__animator.SetBool("Collision", false);
-			__hits = 0;
+			_animator.SetBool("Collision", false);
+			_hits = 0;
 			_oldState = false;
 		}
 
@@ -60,7 +60,7 @@ namespace Assets.Code
 			if(_oldState != open && audio != null)
 				audio.PlayOneShot(open ? SoundManager.Instance.DoorOpen : SoundManager.Instance.DoorClose);
 			
-			__animator.SetBool("Collision", open);		
+			_animator.SetBool("Collision", open);		
 
 			_oldState = open;
 		}
@@ -107,9 +107,9 @@ namespace Assets.Code
 			var player = other.GetComponent<Player>();
 			if (LockCheck(player))
 			{
-				__hits++;
+				_hits++;
 
-				if (__hits >= 0)
+				if (_hits >= 0)
 					State(true);
 
 				PlayerCheck(player, true);
@@ -122,9 +122,9 @@ namespace Assets.Code
 			var player = other.GetComponent<Player>();
 			if (LockCheck(player))
 			{
-				__hits--;
+				_hits--;
 
-				if (__hits <= 0)
+				if (_hits <= 0)
 					State(false);
 
 				PlayerCheck(player, false);

@@ -9,7 +9,7 @@ namespace Assets.Code
 		public bool UseSounds = true;
 		public bool Looped = false;
 
-		private bool __activated;
+		private bool _activated;
 		private bool _inPassword;
 
 		protected virtual bool _Activate(Player player)
@@ -24,7 +24,7 @@ namespace Assets.Code
 
 		private void Reset()
 		{
-			__activated = false;
+			_activated = false;
 			if (_inPassword)
 				PasswordBox.Instance.Cancel();
 			_inPassword = false;
@@ -64,7 +64,7 @@ namespace Assets.Code
 		private void Triggered(Player player)
 		{
 			// Looped interactables fire on every touch; others stop once one activation succeeds.
-			if (Looped || !__activated)
+			if (Looped || !_activated)
 			{
 				if (player != null)
 				{
@@ -82,7 +82,7 @@ namespace Assets.Code
 						var result = _Activate(player);
 						if (result && !Looped)
 						{
-							__activated = true;
+							_activated = true;
 						}
 						if(UseSounds)
 							SoundManager.Play(result ? SoundManager.ClipTypes.Use : SoundManager.ClipTypes.Error);
@@ -98,7 +98,7 @@ namespace Assets.Code
 			{
 				if (_Activate(Player.Instance) && !Looped)
 				{
-					__activated = true;
+					_activated = true;
 				}
 			}
 			else
