@@ -123,18 +123,18 @@ namespace Assets.Code
 					}
 
 					var face = FaceDirection;
-					float radians;
+					float degrees;
 					// Muzzle angle follows the dominant facing axis; ties go to the vertical axis.
 					if (Mathf.Abs(face.x) > Mathf.Abs(face.y))
 					{
-						radians = face.x < 0.0f ? 90.0f : -90.0f;
+						degrees = face.x < 0.0f ? 90.0f : -90.0f;
 					}
 					else
 					{
-						radians = face.y > 0.0f ? 0.0f : 180.0f;
+						degrees = face.y > 0.0f ? 0.0f : 180.0f;
 					}
 
-					Muzzle.transform.eulerAngles = new Vector3(0.0f, 0.0f, radians);
+					Muzzle.transform.eulerAngles = new Vector3(0.0f, 0.0f, degrees);
 				}
 			}
 			else
