@@ -55,7 +55,6 @@ namespace Assets.Code
 			if (_fadeIn)
 			{
 				color.a = strength*_fadeTime/speed;
-				Beams.color = color;
 			}
 			else
 			{

@@ -66,8 +66,7 @@ namespace Assets.Code
                 _timer += Time.deltaTime;
 
                 Vector2 pos = Random.insideUnitCircle * ShakeStrength;
-                var v3 = new Vector3(pos.x, pos.y, z);
-                Camera.main.transform.localPosition = v3;
+                Camera.main.transform.localPosition = new Vector3(pos.x, pos.y, z);
 
                 // The 1.1 factor brings the fade to full before the shake ends, e.g. at 91% of
                 // ShakeTime.
