@@ -123,7 +123,7 @@ namespace UnityEngine
 		public int sortingOrder
 		{
 			get { return _sortingOrder; }
-			set { _sortingOrder = Math.Min(Math.Max(value, short.MinValue), short.MaxValue); }
+			set { _sortingOrder = Math.Clamp(value, short.MinValue, short.MaxValue); }
 		}
 	}
 
